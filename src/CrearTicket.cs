@@ -131,9 +131,9 @@ namespace ImpresoraTickets
                         if (texto.IndexOf(' ') > -1)
                         {
                             intA += texto.Substring(0, texto.IndexOf(' ') + 1).Length;
-                            // A word is kept only while the line stays under maxCar, so wrapped
-                            // lines hold at most maxCar - 1 characters.
-                            if (intA < this.maxCar)
+                            // A word is kept while the line stays under maxCar, so wrapped lines
+                            // hold at most maxCar - 1 characters; a longer word takes a line of its own.
+                            if (intA < this.maxCar || auxI.Length == 0)
                             {
                                 auxI += texto.Substring(0, texto.IndexOf(' ') + 1);
                                 texto = texto.Remove(0, texto.IndexOf(' ') + 1);
@@ -363,7 +363,7 @@ namespace ImpresoraTickets
             
             // The logo is read from the imagen folder beside the assembly. If it is missing,
             // GetImagen returns null and AppendLine adds only an empty line.
-            String path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "imagen\\logoafip.jpg");
+            String path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "imagen/logoafip.jpg");
 
             String image = GetImagen(path);
             this.linea.AppendLine(image);
