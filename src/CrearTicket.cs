@@ -268,7 +268,7 @@ namespace ImpresoraTickets
         private int cortar;
 
         /// <summary>
-        /// Columns: 24 for the description, 7 for the quantity and 11 for the price, both numbers
+        /// Columns: 14 for the description, 7 for the quantity and 11 for the price, both numbers
         /// right-aligned. Example: precio 150,50 (6 chars) gets 5 leading spaces.
         /// </summary>
         public void AgregaArticulo(String articulo, int cant, decimal precio)
@@ -281,7 +281,7 @@ namespace ImpresoraTickets
                 bool inserto = false;
                 int numeroAColocar;
 
-                if (articulo.Length > 24)
+                if (articulo.Length > 14)
                 {
                     //Encontrar la cantidad de espacios necesarios
                     numeroAColocar = 7 - cant.ToString().Length;
@@ -297,27 +297,27 @@ namespace ImpresoraTickets
                     temp += espacios + precio.ToString();
 
                     int inicio = 0;
-                    // Only the first 24-char slice carries the quantity and price; the rest of the
+                    // Only the first 14-char slice carries the quantity and price; the rest of the
                     // description follows on plain lines.
-                    for (int i = articulo.Length; i > 24; i -= 24)
+                    for (int i = articulo.Length; i > 14; i -= 14)
                     {
                         if (!inserto)
                         {
-                            this.linea.AppendLine(articulo.Substring(inicio, 24) + temp);
+                            this.linea.AppendLine(articulo.Substring(inicio, 14) + temp);
                             inserto = true;
                         }
                         else
                         {
-                            this.linea.AppendLine(articulo.Substring(inicio, 24));
+                            this.linea.AppendLine(articulo.Substring(inicio, 14));
                         }
-                        inicio = inicio + 24;
+                        inicio = inicio + 14;
                     }
                     this.linea.AppendLine(articulo.Substring(inicio, articulo.Length - inicio));
                 }
                 else
                 {
                     //Encontrar la cantidad de espacios necesarios
-                    for (int i = 0; i < (24 - articulo.Length); i++)
+                    for (int i = 0; i < (14 - articulo.Length); i++)
                     {
                         espacios += " ";
                     }
@@ -385,6 +385,7 @@ namespace ImpresoraTickets
             // two QR codes prints each one correctly.
             ImageFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\QR" + "\\qr.jpg";
             qrCodeImage.Save(ImageFolder, System.Drawing.Imaging.ImageFormat.Jpeg);
+            qrCodeImage.Dispose();
 
             string image = GetImagen(ImageFolder);
             this.linea.AppendLine(image);

@@ -23,9 +23,9 @@ namespace ImpresoraTickets
                 pares = (int)pares + int.Parse(lcString.Substring(li2of5Ptr, 1)) * (impares % 2 == 0 ? 1 : 3);
                 impares += 1;
             }
-            // Makes the length odd so that, from index 1, the digits split into whole pairs.
-            // Example: "12345" + check "7" becomes "0123457", giving pairs 12, 34, 57.
-            if ((li2of5Len % 2) == 0)
+            // Makes the length even so that the digits split into whole pairs.
+            // Example: "1234" + check "2" becomes "012342", giving pairs 01, 23, 42.
+            if ((li2of5Len % 2) != 0)
             {
                 lcString = '0' + lcString;
                 li2of5Len = lcString.Length;
@@ -33,17 +33,17 @@ namespace ImpresoraTickets
 
             string lcBarCodeString = "";
 
-            for (li2of5Ptr = 1; li2of5Ptr < li2of5Len; li2of5Ptr += 2)
+            for (li2of5Ptr = 0; li2of5Ptr < li2of5Len; li2of5Ptr += 2)
             {
                 if (int.Parse(lcString.Substring(li2of5Ptr, 2)) < 50)
                 {
                     lcBarCodeString = lcBarCodeString +
-                        (int.Parse(lcString.Substring(li2of5Ptr, 2)) + 48);
+                        System.Convert.ToChar(int.Parse(lcString.Substring(li2of5Ptr, 2)) + 48);
                 }
                 else
                 {
                     lcBarCodeString = lcBarCodeString +
-                        (int.Parse(lcString.Substring(li2of5Ptr, 2)) + 142);
+                        System.Convert.ToChar(int.Parse(lcString.Substring(li2of5Ptr, 2)) + 142);
                 }
             }
             lcString = lcBarCodeString;
@@ -70,7 +70,7 @@ namespace ImpresoraTickets
 
             string lcBarCodeString = "";
 
-            for (int li2of5Ptr = 1; li2of5Ptr < (li2of5Len); li2of5Ptr++)
+            for (int li2of5Ptr = 0; li2of5Ptr < (li2of5Len); li2of5Ptr++)
             {
                 lcBarCodeString = lcBarCodeString + System.Convert.ToChar(
                 int.Parse(lcString.Substring(li2of5Ptr, 1)) + 48);

@@ -89,7 +89,7 @@ public class ImpresoraTicketsTests
             ESC + "E\x01\n            ORIGINAL\n" + ESC + "E\0\n" + guion + "\n",
             "Factura B(006)\nNro. 0003 - 00001234\nFecha: 13/12/2026\n",
             "ITEM                            \nCANT |IVA                |PRECIO\n" + guion + "\n",
-            "Remera                        2     150,50\n" + guion + "\n",
+            "Remera              2     150,50\n" + guion + "\n",
             "Descuento: " + new string(' ', 14) + "$ 12,50\n",
             "TOTAL                   1.234,50\n" + guion + "\n",
             "Consulte \nhttps://servicios1.afip.gob.ar/clavefiscal/qr/verif.aspx \npara validar\n" + guion + "\n",
@@ -182,7 +182,7 @@ public class ImpresoraTicketsTests
             new string(' ', 12) + "ORIGINAL\n" +
             new string('=', 32) + "\n" +
             guion + "\nITEM                            \nCANT |IVA                |PRECIO\n" + guion + "\n" +
-            "Cafe                          3     150,50\n" +
+            "Cafe                3     150,50\n" +
             "TOTAL                   1.234,50\n" +
             "Vuelto:                   $ 5,00\n" +
             Corte,
@@ -224,11 +224,21 @@ public class ImpresoraTicketsTests
     public void AgregaArticulo_RespetaSusColumnas()
     {
         string recibido = Imprimir(t => t.AgregaArticulo("Remera algodon manga larga talle XL", 12, 1500.75m));
-        Assert.Equal("Remera algodon manga lar     12    1500,75\nga talle XL\n" + Corte, recibido);
+        Assert.Equal("Remera algodon     12    1500,75\n manga larga t\nalle XL\n" + Corte, recibido);
 
         Assert.Throws<Exception>(() => new CrearTicket().AgregaArticulo("Cafe", 12345678, 1m));
         Assert.Throws<Exception>(() => new CrearTicket().AgregaArticulo("Cafe", 1, 123456789.50m));
         new CrearTicket().AgregaArticulo("Cafe", 1234567, 12345678.50m);
+    }
+
+    [Fact]
+    public void Utils_CodificaTodosLosDigitos()
+    {
+        // Con el verificador: "1234" + "2" queda impar y se completa con un 0; "12345" + "7" ya es par.
+        Assert.Equal("1GZ", Utils.StrToI2of5("1234"));
+        Assert.Equal("<R\u00C7", Utils.StrToI2of5("12345"));
+        Assert.Equal("012342", Utils.StrToBarCode("1234"));
+        Assert.Equal("123457", Utils.StrToBarCode("12345"));
     }
 
     [Fact]
