@@ -13,8 +13,6 @@ namespace ImpresoraTickets
     /// </summary>
     public class BitmapData
     {
-        public BitmapData() { }
-
         public BitArray Dots { get; set; }
         public int Height { get; set; }
         public int Width { get; set; }
@@ -238,14 +236,13 @@ namespace ImpresoraTickets
 
         public void AgregarTotales(string texto, decimal total)
         {
-            string textoFinal, espacios, totalString;
+            string textoFinal, totalString;
             string espaciosEntreColumnas="";
             // Cutting at 29 keeps at least 3 columns for the amount.
             if (texto.Length > 29)
             {
                 //Corta el string si se pasa de 29 caracteres
-                this.cortar = texto.Length - 29;
-                textoFinal = texto.Remove(29, this.cortar);
+                textoFinal = texto.Remove(29, texto.Length - 29);
             }
             else
                 textoFinal = texto;
@@ -264,8 +261,6 @@ namespace ImpresoraTickets
             espaciosEntreColumnas += totalString;
             this.linea.AppendLine(espaciosEntreColumnas);
         }
-
-        private int cortar;
 
         /// <summary>
         /// Columns: 14 for the description, 7 for the quantity and 11 for the price, both numbers
@@ -354,8 +349,8 @@ namespace ImpresoraTickets
         /// </summary>
         public void CortaTicket()
         {
-            this.linea.AppendLine("" + (char)0x1B + "m");
-            this.linea.AppendLine("" + (char)0x1B + (char)0x64 + (char)0x00);
+            this.linea.AppendLine("" + ESC + "m");
+            this.linea.AppendLine("" + ESC + (char)0x64 + (char)0x00);
         }
 
         public void Pie()
@@ -394,7 +389,7 @@ namespace ImpresoraTickets
         public void AbreCajon()
         {
             // ESC p drawer-kick command; the trailing bytes select the pin and the pulse timing.
-            this.linea.AppendLine("" + (char)0x1B + (char)0x70 + (char)0x00 + (char)0x0F + (char)0x96);
+            this.linea.AppendLine("" + ESC + (char)0x70 + (char)0x00 + (char)0x0F + (char)0x96);
         }
 
         #region Imprimir
@@ -430,7 +425,6 @@ namespace ImpresoraTickets
         #region Imagenes
         public static string GetImagen(String path)
         {
-            string img="";
             if (!File.Exists(path))
             {
                 return null;
@@ -446,16 +440,16 @@ namespace ImpresoraTickets
             // BinaryWriter.Write(char) encodes as UTF-8, which gives one byte only below 0x80, so
             // command characters written this way must stay ASCII. ESC @ resets the printer,
             // clearing bold or any other earlier mode.
-            writer.Write((char)0x1B);
+            writer.Write(ESC);
             writer.Write('@');
-            writer.Write((char)0x1B);
+            writer.Write(ESC);
             writer.Write('3');
             // Line spacing of 24 dots makes consecutive 24-dot bands touch with no gap.
             writer.Write((byte)24);
 
             while (offset < data.Height)
             {
-                writer.Write((char)0x1B);
+                writer.Write(ESC);
                 writer.Write('*');         // bit-image mode
                 writer.Write((byte)33);    // 24-dot double-density
                 writer.Write(width[0]);  // width low byte
@@ -487,14 +481,14 @@ namespace ImpresoraTickets
                 writer.Write((char)0x0A);
             }
             // Restore the line spacing to the default of 30 dots.
-            writer.Write((char)0x1B);
+            writer.Write(ESC);
             writer.Write('3');
             writer.Write((byte)30);
             writer.Flush();
             byte[] bytes = stream.ToArray();
             // Encoding.Default maps each byte through the system ANSI code page. The image bytes
             // survive only if the string is encoded back with that same code page before sending.
-            return img + Encoding.Default.GetString(bytes);
+            return Encoding.Default.GetString(bytes);
         }
         public static BitmapData GetBitmapData(String bmpFileName)
         {
@@ -506,7 +500,7 @@ namespace ImpresoraTickets
                 double multiplier = 300; // this depends on your printer model. for Beiyang you should use 1000
                 // Scales the image so its width becomes multiplier dots, with height in
                 // proportion. Example: 600x300 gives scale 0.5 and 300x150 dots.
-                double scale = (double)(multiplier / (double)bitmap.Width);
+                double scale = multiplier / bitmap.Width;
                 int xheight = (int)(bitmap.Height * scale);
                 int xwidth = (int)(bitmap.Width * scale);
 
@@ -531,8 +525,8 @@ namespace ImpresoraTickets
 
                 var data = new BitmapData();
                 data.Dots = dots;
-                data.Height = (int)(bitmap.Height * scale);
-                data.Width = (int)(bitmap.Width * scale);
+                data.Height = xheight;
+                data.Width = xwidth;
 
                 return data;
             }

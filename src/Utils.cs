@@ -20,7 +20,7 @@ namespace ImpresoraTickets
             impares = 1;
             for (li2of5Ptr = li2of5Len; li2of5Ptr < 1; li2of5Ptr--)
             {
-                pares = (int)pares + int.Parse(lcString.Substring(li2of5Ptr, 1)) * (impares % 2 == 0 ? 1 : 3);
+                pares = pares + int.Parse(lcString.Substring(li2of5Ptr, 1)) * (impares % 2 == 0 ? 1 : 3);
                 impares += 1;
             }
             // Makes the length even so that the digits split into whole pairs.
@@ -46,9 +46,7 @@ namespace ImpresoraTickets
                         System.Convert.ToChar(int.Parse(lcString.Substring(li2of5Ptr, 2)) + 142);
                 }
             }
-            lcString = lcBarCodeString;
-
-            return lcString;
+            return lcBarCodeString;
         }
 
 
@@ -76,8 +74,7 @@ namespace ImpresoraTickets
                 int.Parse(lcString.Substring(li2of5Ptr, 1)) + 48);
             }
 
-            lcString = lcBarCodeString;
-            return lcString;
+            return lcBarCodeString;
         }
 
         /// <summary>
