@@ -115,53 +115,53 @@ namespace ImpresoraTickets
         {
             if (texto.Length > this.maxCar)
             {
-                String auxI = "";
-                int intA = 0;
+                String renglon = "";
+                int largoRenglon = 0;
                 int total = 0;
-                int intTotal = texto.Length;
+                int largoTexto = texto.Length;
                 // total counts characters already emitted, spaces included. The outer loop ends
                 // only when it reaches the original length, so every character must land in some
                 // line.
-                while (total < intTotal)
+                while (total < largoTexto)
                 {
-                    while (intA < this.maxCar)
+                    while (largoRenglon < this.maxCar)
                     {
                         if (texto.IndexOf(' ') > -1)
                         {
-                            intA += texto.Substring(0, texto.IndexOf(' ') + 1).Length;
+                            largoRenglon += texto.Substring(0, texto.IndexOf(' ') + 1).Length;
                             // A word is kept while the line stays under maxCar, so wrapped lines
                             // hold at most maxCar - 1 characters; a longer word takes a line of its own.
-                            if (intA < this.maxCar || auxI.Length == 0)
+                            if (largoRenglon < this.maxCar || renglon.Length == 0)
                             {
-                                auxI += texto.Substring(0, texto.IndexOf(' ') + 1);
+                                renglon += texto.Substring(0, texto.IndexOf(' ') + 1);
                                 texto = texto.Remove(0, texto.IndexOf(' ') + 1);
                             }
                         }
                         else
                         {
-                            if ((intA + texto.Length) < this.maxCar)
+                            if ((largoRenglon + texto.Length) < this.maxCar)
                             {
-                                auxI += texto.Substring(0, texto.Length);
+                                renglon += texto.Substring(0, texto.Length);
                                 texto = texto.Remove(0, texto.Length);
                                 // maxCar + 1 ends the inner loop once the last word, which has no
                                 // trailing space, is consumed.
-                                intA = this.maxCar + 1;
+                                largoRenglon = this.maxCar + 1;
                             }
                             else
                             {
-                                this.linea.AppendLine(auxI);
-                                total = total + auxI.Length;
-                                auxI = "";
-                                auxI += texto.Substring(0, texto.Length);
+                                this.linea.AppendLine(renglon);
+                                total = total + renglon.Length;
+                                renglon = "";
+                                renglon += texto.Substring(0, texto.Length);
                                 texto = texto.Remove(0, texto.Length);
-                                intA = this.maxCar + 1;
+                                largoRenglon = this.maxCar + 1;
                             }
                         }
                     }
-                    this.linea.AppendLine(auxI);
-                    total = total + auxI.Length;
-                    auxI = "";
-                    intA = 0;
+                    this.linea.AppendLine(renglon);
+                    total = total + renglon.Length;
+                    renglon = "";
+                    largoRenglon = 0;
                 }
                 return;
             }
@@ -237,7 +237,7 @@ namespace ImpresoraTickets
         public void AgregarTotales(string texto, decimal total)
         {
             string textoFinal, totalString;
-            string espaciosEntreColumnas="";
+            string renglon="";
             // Cutting at 29 keeps at least 3 columns for the amount.
             if (texto.Length > 29)
             {
@@ -246,7 +246,7 @@ namespace ImpresoraTickets
             }
             else
                 textoFinal = texto;
-            espaciosEntreColumnas = textoFinal;
+            renglon = textoFinal;
             // Uses the current culture's separators. With comma decimals, 1234.5 gives "1.234,50",
             // which leaves 19 spaces after "TOTAL".
             totalString = total.ToString("#,#.00");
@@ -255,11 +255,11 @@ namespace ImpresoraTickets
             var cantidadDeEspacios = (this.maxCar - (textoFinal.Length + totalString.Length));
             for (int i = 0; i < cantidadDeEspacios; i++)
             {
-                espaciosEntreColumnas += " ";
+                renglon += " ";
             }
 
-            espaciosEntreColumnas += totalString;
-            this.linea.AppendLine(espaciosEntreColumnas);
+            renglon += totalString;
+            this.linea.AppendLine(renglon);
         }
 
         /// <summary>
@@ -378,11 +378,11 @@ namespace ImpresoraTickets
             }
             // The same file is overwritten on every call and read back at once, so a ticket with
             // two QR codes prints each one correctly.
-            ImageFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\QR" + "\\qr.jpg";
-            qrCodeImage.Save(ImageFolder, System.Drawing.Imaging.ImageFormat.Jpeg);
+            string imagePath = ImageFolder + "\\qr.jpg";
+            qrCodeImage.Save(imagePath, System.Drawing.Imaging.ImageFormat.Jpeg);
             qrCodeImage.Dispose();
 
-            string image = GetImagen(ImageFolder);
+            string image = GetImagen(imagePath);
             this.linea.AppendLine(image);
         }
 
